@@ -117,7 +117,7 @@ namespace UnityEngine
             copy.transform.localPosition = transform.localPosition;
             copy.transform.localScale = transform.localScale;
             foreach (Component c in components) copy.Attach(c.Copy());
-            foreach (Transform child in transform.children.ToList()) child.gameObject.Clone(copy.transform);
+            foreach (Transform child in transform.children) child.gameObject.Clone(copy.transform);
             return copy;
         }
     }

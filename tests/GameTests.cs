@@ -85,7 +85,9 @@ public class GameTests
     public void EffectsUseFreeSourcesAndStop()
     {
         GameManager manager = GameManager.Instance;
-        for (int i = 0; i < 6; i++) manager.Btn_sound();
+        manager.Btn_sound();
+        Assert.Single(manager.EffectAudios, a => a.isPlaying);
+        for (int i = 0; i < 5; i++) manager.Btn_sound();
         Assert.Equal(5, Count("[sound] play buttonclick_all"));
         manager.Effect_soundStop();
         Assert.DoesNotContain(manager.EffectAudios, a => a.isPlaying);
@@ -174,26 +176,23 @@ public class GameTests
     {
         Collection();
         AudioSource music = GameManager.Instance.BgAudio;
-        Input.pressed.Add(KeyCode.Escape);
-        Program.RunSecond();
+        void Escape() { Input.pressed.Add(KeyCode.Escape); Program.RunSecond(); }
+        Escape();
         Assert.Equal("Do you want to go back to the previous scene?", GameObject.Find("gotoPreviousPopUp").transform.Find("Child/Label").GetComponent<UILabel>().text);
         Assert.Equal(0, Time.timeScale);
         Assert.False(music.isPlaying);
-        Input.pressed.Add(KeyCode.Escape);
-        Program.RunSecond();
+        Escape();
         Assert.Null(GameObject.Find("gotoPreviousPopUp"));
         Assert.Equal(1, Time.timeScale);
         Assert.True(music.isPlaying);
 
-        Input.pressed.Add(KeyCode.Escape);
-        Program.RunSecond();
+        Escape();
         GameObject.Find("gotoPreviousPopUp").SendMessage("CloseClick", null);
         Assert.Null(GameObject.Find("gotoPreviousPopUp"));
         Assert.Equal(1, Time.timeScale);
         Assert.True(music.isPlaying);
 
-        Input.pressed.Add(KeyCode.Escape);
-        Program.RunSecond();
+        Escape();
         GameObject.Find("gotoPreviousPopUp").SendMessage("YesClick", null);
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(1, Count("[scene] Title"));
