@@ -194,8 +194,7 @@ public class GameManager : MonoBehaviour
             {
                 bool canseeAd = false;
                 string saveseetime = PlayerPrefs.GetString("addseetime");
-                // Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds.
-                long curdatetime = (long)System.DateTime.UtcNow.Ticks / 10000000;
+                long curdatetime = DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond;
                 if (saveseetime.Length > 0)
                 {
                     // The absolute difference means a clock set backwards still counts as elapsed
