@@ -100,9 +100,9 @@ public class CollectionScene : MonoBehaviour
                     {
                         // This assumes the grid hierarchy contains every chapterN/grid/stageM path
                         // for an unlocked key; a missing child gives a null reference.
-                        Transform go = grid.transform.Find(string.Format("chapter{0}/grid/stage{1}", i, k + 1));
-                        go.Find("bg").gameObject.SetActive(false);
-                        UI2DSprite dino = SpongeUtils.getChildGameObject(go, "dino", true).GetComponent<UI2DSprite>();
+                        Transform stage = grid.transform.Find(string.Format("chapter{0}/grid/stage{1}", i, k + 1));
+                        stage.Find("bg").gameObject.SetActive(false);
+                        UI2DSprite dino = SpongeUtils.getChildGameObject(stage, "dino", true).GetComponent<UI2DSprite>();
                         dino.gameObject.SetActive(true);
                         dino.sprite2D = Resources.Load(string.Format("dino/dino{0:00}{1:00}", i, k + 1), typeof(Sprite)) as Sprite;
                         dino.MakePixelPerfect();
@@ -132,9 +132,9 @@ public class CollectionScene : MonoBehaviour
 
                 if (unlock > 0)
                 {
-                    Transform go = grid.transform.Find(string.Format("chapter{0}/grid/stage{1}", i, 1));
-                    go.Find("bg").gameObject.SetActive(false);
-                    UI2DSprite dino = SpongeUtils.getChildGameObject(go, "dino", true).GetComponent<UI2DSprite>();
+                    Transform stage = grid.transform.Find(string.Format("chapter{0}/grid/stage{1}", i, 1));
+                    stage.Find("bg").gameObject.SetActive(false);
+                    UI2DSprite dino = SpongeUtils.getChildGameObject(stage, "dino", true).GetComponent<UI2DSprite>();
                     dino.gameObject.SetActive(true);
                     dino.sprite2D = Resources.Load(string.Format("dino/dino{0:00}{1:00}", i, 1), typeof(Sprite)) as Sprite;
                     dino.MakePixelPerfect();
@@ -190,15 +190,15 @@ public class CollectionScene : MonoBehaviour
     {
         // The chapter number is taken from the name of the third ancestor after the 7-character
         // prefix "chapter"; renaming or re-nesting that object breaks the parse.
-        string gName = g.transform.parent.parent.parent.gameObject.name;
-        int chapter = int.Parse(gName.Substring(7));
-        string gName2 = g.transform.parent.gameObject.name;
+        string chapterName = g.transform.parent.parent.parent.gameObject.name;
+        int chapter = int.Parse(chapterName.Substring(7));
+        string stageName = g.transform.parent.gameObject.name;
         // The stage number follows the 5-character prefix "stage" in the parent's name.
-        int count = int.Parse(gName2.Substring(5));
+        int stage = int.Parse(stageName.Substring(5));
 
         showInfoPopUp.SetActive(true);
         UI2DSprite dino = showInfoPopUp.transform.Find("Bg/dino").GetComponent<UI2DSprite>();
-        dino.sprite2D = Resources.Load(string.Format("dino/dino{0:00}{1:00}", chapter, count), typeof(Sprite)) as Sprite;
+        dino.sprite2D = Resources.Load(string.Format("dino/dino{0:00}{1:00}", chapter, stage), typeof(Sprite)) as Sprite;
         dino.MakePixelPerfect();
         // Only sprites wider than height plus 50 are fitted by width to 350; anything near square
         // or taller is fitted by height to 300.
@@ -216,17 +216,17 @@ public class CollectionScene : MonoBehaviour
         }
         dino.transform.localScale = Vector3.one;
 
-        string temstr;
+        string descPath;
         if (Application.systemLanguage == SystemLanguage.Korean)
         {
-            temstr = string.Format("dinotext/dino{0:00}{1:00}ex_kr", chapter, count);
+            descPath = string.Format("dinotext/dino{0:00}{1:00}ex_kr", chapter, stage);
         }
         else
         {
-            temstr = string.Format("dinotext/dino{0:00}{1:00}ex", chapter, count);
+            descPath = string.Format("dinotext/dino{0:00}{1:00}ex", chapter, stage);
         }
         UI2DSprite dinodesc = dino.transform.Find("dinodesc").GetComponent<UI2DSprite>();
-        dinodesc.sprite2D = Resources.Load(temstr, typeof(Sprite)) as Sprite;
+        dinodesc.sprite2D = Resources.Load(descPath, typeof(Sprite)) as Sprite;
         dinodesc.MakePixelPerfect();
         // The description starts with zero Y scale and grows to 0.8 after a 0.4 s delay, opening
         // vertically after the popup appears.
