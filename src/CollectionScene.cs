@@ -110,13 +110,13 @@ public class CollectionScene : MonoBehaviour
                         // e.g. a 272x136 sprite becomes 136x68.
                         if (dino.width > dino.height)
                         {
-                            float ratio = (float)dino.height / (float)dino.width;
+                            float ratio = (float)dino.height / dino.width;
                             dino.width = 136;
                             dino.height = (int)(136f * ratio);
                         }
                         else
                         {
-                            float ratio = (float)dino.width / (float)dino.height;
+                            float ratio = (float)dino.width / dino.height;
                             dino.height = 136;
                             dino.width = (int)(136f * ratio);
                         }
@@ -141,13 +141,13 @@ public class CollectionScene : MonoBehaviour
                     // Same fit as above but to 200, e.g. 100x400 becomes 50x200.
                     if (dino.width > dino.height)
                     {
-                        float ratio = (float)dino.height / (float)dino.width;
+                        float ratio = (float)dino.height / dino.width;
                         dino.width = 200;
                         dino.height = (int)(200f * ratio);
                     }
                     else
                     {
-                        float ratio = (float)dino.width / (float)dino.height;
+                        float ratio = (float)dino.width / dino.height;
                         dino.height = 200;
                         dino.width = (int)(200f * ratio);
                     }
@@ -204,13 +204,13 @@ public class CollectionScene : MonoBehaviour
         // or taller is fitted by height to 300.
         if (dino.width > dino.height+50)
         {
-            float ratio = (float)dino.height / (float)dino.width;
+            float ratio = (float)dino.height / dino.width;
             dino.width = 350;
             dino.height = (int)(350f * ratio);
         }
         else
         {
-            float ratio = (float)dino.width / (float)dino.height;
+            float ratio = (float)dino.width / dino.height;
             dino.height = 300;
             dino.width = (int)(300f * ratio);
         }
